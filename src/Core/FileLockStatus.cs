@@ -1,0 +1,43 @@
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.IO;
+
+namespace BRASATEC.Extensions.File.Core
+{
+    [ExcludeFromCodeCoverage]
+    public static class FileLockStatus
+    {
+        public static bool IsFileOpen(string fileName, bool ignoreCurrentProcess)
+        {
+            if (ignoreCurrentProcess)
+            {
+                foreach (ProcessModule module in Process.GetCurrentProcess().Modules)
+                {
+                    if (string.Compare(module.FileName, fileName, true) == 0)
+                        return false;
+                }
+            }
+
+            try
+            {
+                if ((System.IO.File.GetAttributes(fileName) & FileAttributes.ReadOnly) != FileAttributes.ReadOnly)
+                {
+                    using (FileStream stream = new FileStream(fileName, FileMode.Open,
+                        FileAccess.Read, FileShare.None))
+                    {
+                        stream.ReadByte();
+                        return false;
+                    }
+                }
+                else
+                {
+                    return true;
+                }
+            }
+            catch (IOException)
+            {
+                return true;
+            }
+        }
+    }
+}
