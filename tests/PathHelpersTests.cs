@@ -84,6 +84,13 @@ namespace BRASATEC.Extensions.File.Core.Tests
 
         //-------------------------------------------------
         [Fact]
+        public void GetUNCPathKeepsAPathOnADriveThatIsNotMapped()
+        {
+            Assert.Equal(@"Z:\data\report.txt", PathHelpers.GetUNCPath(@"Z:\data\report.txt"));
+        }
+
+        //-------------------------------------------------
+        [Fact]
         public void ToLongPathAddsThePrefixOnce()
         {
             Assert.Equal(@"\\?\C:\data", PathHelpers.ToLongPath(PathHelpers.ToLongPath(@"C:\data")));
