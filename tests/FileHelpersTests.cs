@@ -32,6 +32,9 @@ namespace BRASATEC.Extensions.File.Core.Tests
         [InlineData(new byte[] { 0xEF, 0xBB, 0xBF, 0x41 }, true)]
         [InlineData(new byte[] { 0x41 }, true)]
         [InlineData(new byte[0], false)]
+        [InlineData(new byte[] { 0xFF, 0xFE }, false)]
+        [InlineData(new byte[] { 0xFF, 0xFE, 0x00, 0x00 }, false)]
+        [InlineData(new byte[] { 0xFF, 0xFE, 0x41, 0x00 }, true)]
         public void ContainsDataSkipsByteOrderMark(byte[] content, bool expected)
         {
             string file = Path.Combine(Folder, "data.txt");

@@ -21,9 +21,9 @@ namespace BRASATEC.Extensions.File.Core
             // void computation on opening a zero-length file
             using (FileStream reader = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                var preamble = new byte[3];
+                var preamble = new byte[4];
 
-                if (reader.Read(preamble, 0, 3) > 0)
+                if (reader.Read(preamble, 0, 4) > 0)
                 {
                     var utf8 = Encoding.UTF8.GetPreamble();
                     var utf16 = Encoding.Unicode.GetPreamble();
@@ -33,13 +33,13 @@ namespace BRASATEC.Extensions.File.Core
                     {
                         result = info.Length > utf8.Length;
                     }
-                    else if (preamble.Take(utf16.Length).CompareTo(utf16))
-                    {
-                        result = info.Length > utf16.Length;
-                    }
                     else if (preamble.Take(utf32.Length).CompareTo(utf32))
                     {
                         result = info.Length > utf32.Length;
+                    }
+                    else if (preamble.Take(utf16.Length).CompareTo(utf16))
+                    {
+                        result = info.Length > utf16.Length;
                     }
                     else
                     {
