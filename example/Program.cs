@@ -10,14 +10,18 @@ namespace BRASATEC.Extensions.File.Core.Example
         {
             string fileName = args[0];
 
-            if (System.IO.File.Exists(fileName))
+            if (!System.IO.File.Exists(fileName))
             {
-                Console.WriteLine("ContainsData:    " + FileHelpers.ContainsData(fileName));
-                Console.WriteLine("IsFileOpen:      " + FileLockStatus.IsFileOpen(fileName, false));
+                Console.WriteLine("No such file here: IsFileOpen and ContainsData skipped");
+            }
+            else if (FileLockStatus.IsFileOpen(fileName, false))
+            {
+                Console.WriteLine("IsFileOpen:      True (ContainsData skipped: another handle holds the file)");
             }
             else
             {
-                Console.WriteLine("No such file here: ContainsData and IsFileOpen skipped");
+                Console.WriteLine("IsFileOpen:      False");
+                Console.WriteLine("ContainsData:    " + FileHelpers.ContainsData(fileName));
             }
 
             Console.WriteLine("IsValidFileName: " + FileHelpers.IsValidFileName(fileName));
