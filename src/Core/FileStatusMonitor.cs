@@ -56,18 +56,23 @@ namespace BRASATEC.Extensions.File.Core
 
             _processing = true;
 
-            foreach (string fileName in _handlers.Keys)
+            try
             {
-                bool bResult = IsOpen(fileName);
-
-                if (!_openFiles.ContainsKey(fileName) || _openFiles[fileName] != bResult)
+                foreach (string fileName in _handlers.Keys)
                 {
-                    _openFiles[fileName] = bResult;
-                    _handlers?[fileName]?.Invoke(fileName, bResult);
+                    bool bResult = IsOpen(fileName);
+
+                    if (!_openFiles.ContainsKey(fileName) || _openFiles[fileName] != bResult)
+                    {
+                        _openFiles[fileName] = bResult;
+                        _handlers?[fileName]?.Invoke(fileName, bResult);
+                    }
                 }
             }
-
-            _processing = false;
+            finally
+            {
+                _processing = false;
+            }
         }
 
         //-----------------------------------------
@@ -75,12 +80,16 @@ namespace BRASATEC.Extensions.File.Core
         {
             try
             {
-                using (FileStream stream = new FileStream(fileName, FileMode.OpenOrCreate,
+                using (FileStream stream = new FileStream(fileName, FileMode.Open,
                     FileAccess.Read, FileShare.None))
                 {
                     stream.ReadByte();
                     return false;
                 }
+            }
+            catch (FileNotFoundException)
+            {
+                return false;
             }
             catch (IOException)
             {
