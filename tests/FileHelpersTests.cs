@@ -68,6 +68,9 @@ namespace BRASATEC.Extensions.File.Core.Tests
 
             using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
                 Assert.True(FileLockStatus.IsFileOpen(file, false));
+
+            System.IO.File.SetAttributes(file, FileAttributes.ReadOnly);
+            Assert.False(FileLockStatus.IsFileOpen(file, false));
         }
 
         //-------------------------------------------------
@@ -79,7 +82,13 @@ namespace BRASATEC.Extensions.File.Core.Tests
             var heard = new ConcurrentQueue<bool>();
             var monitor = new FileStatusMonitor(20);
 
-            monitor.WatchFile(file, (name, open) => heard.Enqueue(open));
+            // The first call throws: the monitor must go on all the same.
+            monitor.WatchFile(file, (name, open) =>
+            {
+                heard.Enqueue(open);
+                if (heard.Count == 1)
+                    throw new IOException();
+            });
             Assert.True(SpinWait.SpinUntil(() => heard.Count == 1, 5000));
 
             using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
@@ -88,10 +97,14 @@ namespace BRASATEC.Extensions.File.Core.Tests
             Assert.True(SpinWait.SpinUntil(() => heard.Count == 3, 5000));
             Assert.Equal(new[] { false, true, false }, heard.ToArray());
 
+            System.IO.File.Delete(file);
+            Thread.Sleep(100);
+            Assert.False(System.IO.File.Exists(file));
+
             monitor.UnwatchAll();
             Thread.Sleep(100);
             int count = heard.Count;
-            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
+            using (new FileStream(file, FileMode.OpenOrCreate, FileAccess.Read, FileShare.None))
                 Thread.Sleep(200);
 
             Assert.Equal(count, heard.Count);

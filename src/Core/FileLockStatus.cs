@@ -20,18 +20,11 @@ namespace BRASATEC.Extensions.File.Core
 
             try
             {
-                if ((System.IO.File.GetAttributes(fileName) & FileAttributes.ReadOnly) != FileAttributes.ReadOnly)
+                using (FileStream stream = new FileStream(fileName, FileMode.Open,
+                    FileAccess.Read, FileShare.None))
                 {
-                    using (FileStream stream = new FileStream(fileName, FileMode.Open,
-                        FileAccess.Read, FileShare.None))
-                    {
-                        stream.ReadByte();
-                        return false;
-                    }
-                }
-                else
-                {
-                    return true;
+                    stream.ReadByte();
+                    return false;
                 }
             }
             catch (IOException)
