@@ -60,12 +60,12 @@ namespace BRASATEC.Extensions.File.Core
             {
                 foreach (string fileName in _handlers.Keys)
                 {
-                    bool bResult = IsOpen(fileName);
+                    bool isOpen = IsOpen(fileName);
 
-                    if (!_openFiles.ContainsKey(fileName) || _openFiles[fileName] != bResult)
+                    if (!_openFiles.ContainsKey(fileName) || _openFiles[fileName] != isOpen)
                     {
-                        _openFiles[fileName] = bResult;
-                        _handlers?[fileName]?.Invoke(fileName, bResult);
+                        _openFiles[fileName] = isOpen;
+                        _handlers?[fileName]?.Invoke(fileName, isOpen);
                     }
                 }
             }
