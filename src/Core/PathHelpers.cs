@@ -134,7 +134,7 @@ namespace BRASATEC.Extensions.File.Core
             int maxTimeout = 1000;                  // Maximum wait time in milliseconds
             int waitInterval = 100;                 // Interval between checks
 
-            for (int attemptsLeft = 0; attemptsLeft < retryAttempts; attemptsLeft++)
+            for (int attempt = 0; attempt < retryAttempts; attempt++)
             {
                 try
                 {
