@@ -93,7 +93,7 @@ namespace BRASATEC.Extensions.File.Core
                         string path = Path.GetFullPath(originalPath)
                             .Substring(Path.GetPathRoot(originalPath).Length);
 
-                        return Path.Combine(sb.ToString().TrimEnd(Array.Empty<char>()), path);
+                        return Path.Combine(sb.ToString().TrimEnd(), path);
                     }
                 }
             }
