@@ -23,7 +23,7 @@ namespace BRASATEC.Extensions.File.Core
             {
                 var preamble = new byte[4];
 
-                if (reader.Read(preamble, 0, 4) > 0)
+                if (reader.Read(preamble, 0, preamble.Length) > 0)
                 {
                     var utf8 = Encoding.UTF8.GetPreamble();
                     var utf16 = Encoding.Unicode.GetPreamble();
